@@ -29,9 +29,9 @@ namespace DynamicUpdateFromInside
 
         private void DynamicCondition(object sender, ConditionalEventArgs e)
         {
-            // Always reports false. This is the condition the workflow installs as its
-            // DynamicUpdateCondition.
-            e.Result = false;
+            // This is the condition the workflow installs as its DynamicUpdateCondition; it
+            // allows the change that codeActivityWDynamicUpdate applies.
+            e.Result = true;
         }
 
         private void codeActivityWDynamicUpdate_ExecuteCode(object sender, EventArgs e)

@@ -117,9 +117,8 @@ namespace DynmicUpdateFromOutside
             delayOrder.Name = "delayOrder";
             delayOrder.TimeoutDuration = new TimeSpan(0, 0, 2);
             
-            // Add appends to the end of the sequence, so the new two-second delay runs after
-            // codeActivityAfterDynamicUpdate, not between the two prints.
-            changes.TransientWorkflow.Activities.Add(delayOrder);
+            // Index 2 puts the new two-second delay after ForcePersist, between the two prints.
+            changes.TransientWorkflow.Activities.Insert(2, delayOrder);
 
             // The change applies to this running instance only. The OutsideWorkflow type keeps its
             // three activities.
