@@ -77,9 +77,8 @@ namespace CustomQueuedActivities
         {
             ActivityExecutionContext executionContext = sender as ActivityExecutionContext;
             WorkflowQueuingService queueService = executionContext.GetService<WorkflowQueuingService>();
-            // Looked up by Name while created under QualifiedName; these agree only for an
-            // activity directly in the root.
-            WorkflowQueue queue = queueService.GetWorkflowQueue(this.Name);
+            // Looked up under QualifiedName, the name it was created under in Initialize.
+            WorkflowQueue queue = queueService.GetWorkflowQueue(this.QualifiedName);
 
             // ToString copies whatever object was enqueued into the property; this service always
             // sends a string.

@@ -68,9 +68,8 @@ namespace CustomQueuedActivities
         {
             ActivityExecutionContext executionContext = sender as ActivityExecutionContext;
             WorkflowQueuingService queueService = executionContext.GetService<WorkflowQueuingService>();
-            // The queue is looked up by Name while it was created under QualifiedName; the two
-            // match only when the activity sits directly in the root.
-            WorkflowQueue queue = queueService.GetWorkflowQueue(this.Name);
+            // The queue is looked up under QualifiedName, the name it was created under.
+            WorkflowQueue queue = queueService.GetWorkflowQueue(this.QualifiedName);
 
             // The typed service always enqueues a CustomerEventArgs; any other item type makes
             // this cast throw.
