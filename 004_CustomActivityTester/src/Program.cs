@@ -42,6 +42,10 @@ namespace CustomActivityTester
                 //wait until our event handlers get called
                 waitHandle.WaitOne();
 
+                workflowInstance = workflowRuntime.CreateWorkflow(typeof(Workflow1), workflowArguments);
+                workflowInstance.Start();
+                waitHandle.WaitOne();
+
                 Console.WriteLine("Press enter to continue.");
                 Console.Read();
             }

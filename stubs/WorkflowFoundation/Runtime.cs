@@ -211,7 +211,7 @@ namespace System.Workflow.Runtime
                 {
                     item();
                 }
-                catch (Exception e)
+                catch (Exception e) when (!(e is ThreadAbortException))
                 {
                     while (e is TargetInvocationException && e.InnerException != null)
                         e = e.InnerException;
