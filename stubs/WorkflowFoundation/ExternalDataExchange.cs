@@ -37,7 +37,7 @@ namespace System.Workflow.Activities
                 foreach (EventInfo exchanged in contract.GetEvents())
                 {
                     EventRelay relay = new EventRelay { Runtime = Runtime, QueueName = QueueName(contract, exchanged.Name) };
-                    exchanged.AddEventHandler(service, Delegate.CreateDelegate(exchanged.EventHandlerType, relay, nameof(EventRelay.Raise)));
+                    exchanged.AddEventHandler(service, Delegate.CreateDelegate(exchanged.EventHandlerType, relay, typeof(EventRelay).GetMethod(nameof(EventRelay.Raise))));
                 }
         }
 
