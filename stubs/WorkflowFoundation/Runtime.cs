@@ -32,11 +32,6 @@ namespace System.Workflow.Runtime
             return Services<object>().FirstOrDefault(serviceType.IsInstanceOfType);
         }
 
-        public T GetService<T>()
-        {
-            return (T)GetService(typeof(T));
-        }
-
         internal IEnumerable<T> Services<T>()
         {
             lock (services)
