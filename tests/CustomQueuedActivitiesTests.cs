@@ -43,5 +43,12 @@ namespace Tests
             string output = Programs.Run("005_CustomQueuedActivities/example", "CustomQueuedExample", "9999");
             Programs.AssertInOrder(output, "from service", "The customber is: \nThe credit limit is: 0\nThe customer type is: \nThe ytd sales are: 0\n", "The customber is: Birch Supplies");
         }
+
+        [Fact]
+        public void ACustomerWithNullAmountsIsAnsweredWithZeros()
+        {
+            string output = Programs.Run("005_CustomQueuedActivities/example", "CustomQueuedExample", "0003");
+            Programs.AssertInOrder(output, "from service", "The customber is: Cedar Traders\nThe credit limit is: 0\nThe customer type is: Retail\nThe ytd sales are: 0\n", "The customber is: Birch Supplies");
+        }
     }
 }

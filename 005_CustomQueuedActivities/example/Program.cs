@@ -9,13 +9,15 @@ using CustomQueuedActivities;
 namespace CustomQueuedExample
 {
     /// <summary>
-    /// Holds each of the custom queued activities, the last one at the head of an EventDriven branch.
+    /// Holds each of the custom queued activities, the two that services feed inside a composite of
+    /// its own, the last one at the head of an EventDriven branch.
     /// </summary>
     public sealed class QueuedWorkflow : SequentialWorkflowActivity
     {
         public static DependencyProperty CustomerNumberProperty = DependencyProperty.Register("CustomerNumber", typeof(string), typeof(QueuedWorkflow));
 
         private BasicQueued basicQueued;
+        private CustomerLookup lookup;
         private CustomerQueuedFromServiceActivity fromService;
         private CustomerQueuedFromTypedServiceActivity fromTypedService;
         private CustomerEventDrivenActivity eventDriven;
@@ -48,6 +50,7 @@ namespace CustomQueuedExample
             this.CanModifyActivities = true;
             ActivityBind customerNumberBind = new ActivityBind();
             this.basicQueued = new BasicQueued();
+            this.lookup = new CustomerLookup();
             this.fromService = new CustomerQueuedFromServiceActivity();
             this.fromTypedService = new CustomerQueuedFromTypedServiceActivity();
             this.eventDriven = new CustomerEventDrivenActivity();
@@ -63,6 +66,9 @@ namespace CustomQueuedExample
             customerNumberBind.Path = "CustomerNumber";
             this.fromTypedService.Name = "fromTypedService";
             this.fromTypedService.SetBinding(CustomerQueuedFromTypedServiceActivity.CustomerNumberProperty, customerNumberBind);
+            this.lookup.Activities.Add(this.fromService);
+            this.lookup.Activities.Add(this.fromTypedService);
+            this.lookup.Name = "lookup";
             this.eventDriven.CustomerNumber = "0002";
             this.eventDriven.Name = "eventDriven";
             this.eventDrivenInBranch.CustomerNumber = "0001";
@@ -80,13 +86,20 @@ namespace CustomQueuedExample
             this.listen.Activities.Add(this.timeoutBranch);
             this.listen.Name = "listen";
             this.Activities.Add(this.basicQueued);
-            this.Activities.Add(this.fromService);
-            this.Activities.Add(this.fromTypedService);
+            this.Activities.Add(this.lookup);
             this.Activities.Add(this.eventDriven);
             this.Activities.Add(this.listen);
             this.Name = "QueuedWorkflow";
             this.CanModifyActivities = false;
         }
+    }
+
+    /// <summary>
+    /// A composite of the example's own, so that the activities in it have qualified names
+    /// (lookup.fromService) that differ from their names.
+    /// </summary>
+    public sealed class CustomerLookup : SequenceActivity
+    {
     }
 
     /// <summary>

@@ -83,6 +83,8 @@ namespace CustomQueuedActivities
             // ToString copies whatever object was enqueued into the property; this service always
             // sends a string.
             this.CustomerNumber = queue.Dequeue().ToString();
+            queue.QueueItemAvailable -= new EventHandler<QueueEventArgs>(q_QueueItemAvailable);
+            queueService.DeleteWorkflowQueue(this.QualifiedName);
 
             Console.WriteLine("The customer number retrieved from the service is" + this.CustomerNumber);
             executionContext.CloseActivity();

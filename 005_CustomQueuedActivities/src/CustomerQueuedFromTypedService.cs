@@ -47,7 +47,9 @@ namespace CustomQueuedActivities
             String customerHoldRules = null;
 
             // CloseConnection means disposing the reader also closes the connection that was
-            // opened above.
+            // opened above; the connection and the command are disposed even when the call fails.
+            using (conn)
+            using (getCustomerCommand)
             using (SqlDataReader reader = getCustomerCommand.ExecuteReader(CommandBehavior.CloseConnection))
             {
                 // When no row matches, the defaults (nulls and zeros) are still enqueued, so the
@@ -55,11 +57,11 @@ namespace CustomQueuedActivities
                 if (reader.Read())
                 {
                     customerName = reader["CustomerName"].ToString().Trim();
-                    // The value goes through ToString then Parse, so a DBNull column becomes an
-                    // empty string and Parse throws.
-                    customerCreditLimit = Double.Parse(reader["CustomerCreditLimit"].ToString());
+                    // A NULL (DBNull) amount keeps its default of 0; any other goes through
+                    // ToString then Parse.
+                    customerCreditLimit = reader["CustomerCreditLimit"] is DBNull ? 0 : Double.Parse(reader["CustomerCreditLimit"].ToString());
                     customerType = reader["CustomerType"].ToString().Trim();
-                    customerYtdSales = Double.Parse(reader["CustomerYtdSales"].ToString());
+                    customerYtdSales = reader["CustomerYtdSales"] is DBNull ? 0 : Double.Parse(reader["CustomerYtdSales"].ToString());
                     customerHoldRules = reader["CustomerHoldRules"].ToString().Trim();
                 }
                 WorkflowInstance instance = runtime.GetWorkflow(customerState.instanceId);

@@ -74,6 +74,8 @@ namespace CustomQueuedActivities
             // The typed service always enqueues a CustomerEventArgs; any other item type makes
             // this cast throw.
             CustomerEventArgs customerEventArgs = (CustomerEventArgs)queue.Dequeue();
+            queue.QueueItemAvailable -= new EventHandler<QueueEventArgs>(q_QueueItemAvailable);
+            queueService.DeleteWorkflowQueue(this.QualifiedName);
 
             Console.WriteLine("The customber is: " + customerEventArgs.CustomerName);
             Console.WriteLine("The credit limit is: " + customerEventArgs.CustomerCreditLimit);

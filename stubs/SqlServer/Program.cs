@@ -2,7 +2,8 @@
 // TDS for Mono's SqlClient to call the stored procedures of the T-SQL scripts named on the command
 // line (each script is a database, named after its file). It understands only the shapes those
 // scripts use: INSERT INTO t (columns) VALUES (values), and procedures of the form
-// SELECT columns FROM t WHERE column = @parameter. Every login is accepted; every column is nvarchar.
+// SELECT columns FROM t WHERE column = @parameter. Every login is accepted; every column is nvarchar
+// (or NULL, where the script inserts NULL).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +45,7 @@ namespace SqlServer
             {
                 string[] columns = insert.Groups[2].Value.Split(',').Select(column => column.Trim()).ToArray();
                 string[] values = Regex.Matches(insert.Groups[3].Value, @"'([^']*)'|[^,\s]+").Cast<Match>()
-                    .Select(value => value.Groups[1].Success ? value.Groups[1].Value : value.Value).ToArray();
+                    .Select(value => value.Groups[1].Success ? value.Groups[1].Value : value.Value.ToUpperInvariant() == "NULL" ? null : value.Value).ToArray();
                 if (!tables.ContainsKey(insert.Groups[1].Value))
                     tables[insert.Groups[1].Value] = new List<Dictionary<string, string>>();
                 tables[insert.Groups[1].Value].Add(Enumerable.Range(0, columns.Length).ToDictionary(i => columns[i], i => values[i], StringComparer.OrdinalIgnoreCase));
@@ -193,8 +194,8 @@ namespace SqlServer
                 writer.Write((byte)0xD1);
                 foreach (string column in procedure.Columns)
                 {
-                    byte[] value = Encoding.Unicode.GetBytes(row[column]);
-                    writer.Write((ushort)value.Length);
+                    byte[] value = row[column] == null ? new byte[0] : Encoding.Unicode.GetBytes(row[column]);
+                    writer.Write(row[column] == null ? (ushort)0xFFFF : (ushort)value.Length);
                     writer.Write(value);
                 }
             }

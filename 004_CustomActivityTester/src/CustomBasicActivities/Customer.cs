@@ -8,7 +8,7 @@ namespace CustomBasicActivities
     /// <summary>
     /// Raises Invoking, then reads its customer by CustomerNumber through the GetCustomer stored
     /// procedure of the CustomActivity database. With no matching row the properties keep their
-    /// defaults.
+    /// defaults, and so does a NULL amount.
     /// </summary>
     public class Customer : CustomerActivity
     {
@@ -39,9 +39,9 @@ namespace CustomBasicActivities
                     if (reader.Read())
                     {
                         CustomerName = reader["CustomerName"].ToString().Trim();
-                        CustomerCreditLimit = Double.Parse(reader["CustomerCreditLimit"].ToString());
+                        CustomerCreditLimit = reader["CustomerCreditLimit"] is DBNull ? 0 : Double.Parse(reader["CustomerCreditLimit"].ToString());
                         CustomerType = reader["CustomerType"].ToString().Trim();
-                        CustomerYtdSales = Double.Parse(reader["CustomerYtdSales"].ToString());
+                        CustomerYtdSales = reader["CustomerYtdSales"] is DBNull ? 0 : Double.Parse(reader["CustomerYtdSales"].ToString());
                         CustomerHoldRules = reader["CustomerHoldRules"].ToString().Trim();
                     }
                 }
