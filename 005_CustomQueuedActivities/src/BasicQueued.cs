@@ -46,7 +46,7 @@ namespace CustomQueuedActivities
             base.Initialize(provider);
             WorkflowQueuingService queueService = (WorkflowQueuingService)provider.GetService(typeof(WorkflowQueuingService));
 
-            WorkflowQueue queue = queueService.CreateWorkflowQueue(this.QualifiedName, true);
+            queueService.CreateWorkflowQueue(this.QualifiedName, true);
         }
 
         protected override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)

@@ -45,7 +45,7 @@ namespace CustomQueuedActivities
             WorkflowQueuingService queueService = (WorkflowQueuingService)provider.GetService(typeof(WorkflowQueuingService));
 
             // need to create a queue for local communication service to return the information for this instance
-            WorkflowQueue queue = queueService.CreateWorkflowQueue(this.QualifiedName, true);
+            queueService.CreateWorkflowQueue(this.QualifiedName, true);
         }
 
         protected override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
