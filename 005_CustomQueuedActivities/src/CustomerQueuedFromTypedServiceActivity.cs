@@ -89,7 +89,7 @@ namespace CustomQueuedActivities
         [DebuggerNonUserCode]
         private void InitializeComponent()
         {
-            this.Name = "CustomerQueuedFromServiceActivity";
+            this.Name = "CustomerQueuedFromTypedServiceActivity";
         }
     }
 }
