@@ -27,7 +27,7 @@ namespace CustomActivityTester
             this.compoundCreditCheck1.customer1_CustomerType1 = null;
             this.compoundCreditCheck1.customer1_CustomerYtdSales1 = 0D;
             this.compoundCreditCheck1.Name = "compoundCreditCheck1";
-            this.compoundCreditCheck1.SetBinding(CustomBasicActivities.CompoundCreditCheck.checkCredit1_OrderAmount1Property, ((System.Workflow.ComponentModel.ActivityBind)(activitybind2)));
+            this.compoundCreditCheck1.SetBinding(CustomBasicActivities.CompoundCreditCheck.checkCredit1_OrderAmount1Property, activitybind2);
             // 
             // CompoundActivityWorkflow
             // 

@@ -119,13 +119,13 @@ namespace CustomActivityTester
             this.checkCredit1.OnHold = null;
             activitybind7.Name = "Workflow1";
             activitybind7.Path = "OrderAmount";
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerCreditLimitProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind1)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerHoldRulesProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind2)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerNameProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind3)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerNumberProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind4)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerTypeProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind5)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerYTDSalesProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind6)));
-            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.OrderAmountProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind7)));
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerCreditLimitProperty, activitybind1);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerHoldRulesProperty, activitybind2);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerNameProperty, activitybind3);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerNumberProperty, activitybind4);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerTypeProperty, activitybind5);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.CustomerYTDSalesProperty, activitybind6);
+            this.checkCredit1.SetBinding(CustomBasicActivities.CheckCredit.OrderAmountProperty, activitybind7);
             // 
             // customer1
             // 

@@ -83,7 +83,7 @@ namespace PublishedWorkflows
             activitybind1.Path = "ex";
             this.webServiceFaultActivity1.InputActivityName = "webServiceInputActivity1";
             this.webServiceFaultActivity1.Name = "webServiceFaultActivity1";
-            this.webServiceFaultActivity1.SetBinding(System.Workflow.Activities.WebServiceFaultActivity.FaultProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind1)));
+            this.webServiceFaultActivity1.SetBinding(System.Workflow.Activities.WebServiceFaultActivity.FaultProperty, activitybind1);
             // 
             // webServiceOutputActivity1
             // 
@@ -92,7 +92,7 @@ namespace PublishedWorkflows
             activitybind2.Name = "PublishedWorkflow";
             activitybind2.Path = "CustomerStatus";
             workflowparameterbinding1.ParameterName = "CustomerStatus";
-            workflowparameterbinding1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind2)));
+            workflowparameterbinding1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, activitybind2);
             this.webServiceOutputActivity1.ParameterBindings.Add(workflowparameterbinding1);
             this.webServiceOutputActivity1.SendingOutput += new System.EventHandler(this.WebServiceReturning);
             // 
@@ -131,7 +131,7 @@ namespace PublishedWorkflows
             activitybind3.Name = "PublishedWorkflow";
             activitybind3.Path = "CustomerId";
             workflowparameterbinding2.ParameterName = "CustomerId";
-            workflowparameterbinding2.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind3)));
+            workflowparameterbinding2.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, activitybind3);
             this.webServiceInputActivity1.ParameterBindings.Add(workflowparameterbinding2);
             this.webServiceInputActivity1.InputReceived += new System.EventHandler(this.WebServiceExecuting);
             // 
