@@ -1,150 +1,140 @@
+using System;
+using System.Workflow.Runtime;
+using System.Workflow.Runtime.Hosting;
+using System.Workflow.ComponentModel;
 using System.Workflow.Activities;
+using System.Diagnostics;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using System.Xml.Serialization;
+using System.Xml.XPath;
+using System.Workflow.Activities.Rules;
 
 namespace PublishedWorkflows
 {
-    partial class PublishedWorkflow
+    public sealed partial class PublishedWorkflow : SequentialWorkflowActivity
     {
-        #region Designer generated code
-        private CodeActivity codeActivity3;
-        private WebServiceFaultActivity webServiceFaultActivity1;
-        private IfElseBranchActivity ifElseBranchActivity2;
         /// <summary>
-        /// Holds the normal path, and runs only when NullCustomerRule is true; otherwise the fault
-        /// branch runs.
+        /// Bound to the input parameter of the same name by the activating input activity, so the
+        /// name passed to Register must match the ICustomers parameter name.
         /// </summary>
-        private IfElseBranchActivity ifElseBranchActivity1;
-        private IfElseActivity CheckForFaults;
-        private CodeActivity codeActivity2;
-        private CodeActivity codeActivity1;
-        private IfElseBranchActivity Rejected;
+        public static DependencyProperty CustomerIdProperty = System.Workflow.ComponentModel.DependencyProperty.Register("CustomerId", typeof(System.String), typeof(PublishedWorkflow));
         /// <summary>
-        /// Evaluated first; Rejected has no condition, so it runs whenever ApprovedCustomerRule is
-        /// false.
+        /// Read by the output activity as the CheckCustomer out parameter; it stays null if the
+        /// workflow ends without either code activity running.
         /// </summary>
-        private IfElseBranchActivity Approved;
-        private WebServiceOutputActivity webServiceOutputActivity1;
-        private IfElseActivity CheckApprovalStatus;
-        private WebServiceInputActivity webServiceInputActivity1;
-
-        [System.Diagnostics.DebuggerNonUserCode]
-        private void InitializeComponent()
+        public static DependencyProperty CustomerStatusProperty = System.Workflow.ComponentModel.DependencyProperty.Register("CustomerStatus", typeof(System.String), typeof(PublishedWorkflow));
+        /// <summary>
+        /// Bound as the fault sent back on the fault branch, so the caller receives this Exception
+        /// instance as the SOAP fault.
+        /// </summary>
+        public System.Exception ex = new Exception();
+        public PublishedWorkflow()
         {
-            this.CanModifyActivities = true;
-            System.Workflow.Activities.Rules.RuleConditionReference ruleconditionreference1 = new System.Workflow.Activities.Rules.RuleConditionReference();
-            System.Workflow.ComponentModel.ActivityBind activitybind1 = new System.Workflow.ComponentModel.ActivityBind();
-            System.Workflow.ComponentModel.ActivityBind activitybind2 = new System.Workflow.ComponentModel.ActivityBind();
-            System.Workflow.ComponentModel.WorkflowParameterBinding workflowparameterbinding1 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
-            System.Workflow.Activities.Rules.RuleConditionReference ruleconditionreference2 = new System.Workflow.Activities.Rules.RuleConditionReference();
-            System.Workflow.ComponentModel.ActivityBind activitybind3 = new System.Workflow.ComponentModel.ActivityBind();
-            System.Workflow.ComponentModel.WorkflowParameterBinding workflowparameterbinding2 = new System.Workflow.ComponentModel.WorkflowParameterBinding();
-            this.codeActivity2 = new System.Workflow.Activities.CodeActivity();
-            this.codeActivity1 = new System.Workflow.Activities.CodeActivity();
-            this.Rejected = new System.Workflow.Activities.IfElseBranchActivity();
-            this.Approved = new System.Workflow.Activities.IfElseBranchActivity();
-            this.codeActivity3 = new System.Workflow.Activities.CodeActivity();
-            this.webServiceFaultActivity1 = new System.Workflow.Activities.WebServiceFaultActivity();
-            this.webServiceOutputActivity1 = new System.Workflow.Activities.WebServiceOutputActivity();
-            this.CheckApprovalStatus = new System.Workflow.Activities.IfElseActivity();
-            this.ifElseBranchActivity2 = new System.Workflow.Activities.IfElseBranchActivity();
-            this.ifElseBranchActivity1 = new System.Workflow.Activities.IfElseBranchActivity();
-            this.CheckForFaults = new System.Workflow.Activities.IfElseActivity();
-            this.webServiceInputActivity1 = new System.Workflow.Activities.WebServiceInputActivity();
-            // 
-            // codeActivity2
-            // 
-            this.codeActivity2.Name = "codeActivity2";
-            this.codeActivity2.ExecuteCode += new System.EventHandler(this.codeActivity2_ExecuteCode);
-            // 
-            // codeActivity1
-            // 
-            this.codeActivity1.Name = "codeActivity1";
-            this.codeActivity1.ExecuteCode += new System.EventHandler(this.codeActivity1_ExecuteCode);
-            // 
-            // Rejected
-            // 
-            this.Rejected.Activities.Add(this.codeActivity2);
-            this.Rejected.Name = "Rejected";
-            // 
-            // Approved
-            // 
-            this.Approved.Activities.Add(this.codeActivity1);
-            ruleconditionreference1.ConditionName = "ApprovedCustomerRule";
-            this.Approved.Condition = ruleconditionreference1;
-            this.Approved.Name = "Approved";
-            // 
-            // codeActivity3
-            // 
-            this.codeActivity3.Name = "codeActivity3";
-            this.codeActivity3.ExecuteCode += new System.EventHandler(this.codeActivity3_ExecuteCode);
-            // 
-            // webServiceFaultActivity1
-            // 
-            activitybind1.Name = "PublishedWorkflow";
-            activitybind1.Path = "ex";
-            this.webServiceFaultActivity1.InputActivityName = "webServiceInputActivity1";
-            this.webServiceFaultActivity1.Name = "webServiceFaultActivity1";
-            this.webServiceFaultActivity1.SetBinding(System.Workflow.Activities.WebServiceFaultActivity.FaultProperty, activitybind1);
-            // 
-            // webServiceOutputActivity1
-            // 
-            this.webServiceOutputActivity1.InputActivityName = "webServiceInputActivity1";
-            this.webServiceOutputActivity1.Name = "webServiceOutputActivity1";
-            activitybind2.Name = "PublishedWorkflow";
-            activitybind2.Path = "CustomerStatus";
-            workflowparameterbinding1.ParameterName = "CustomerStatus";
-            workflowparameterbinding1.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, activitybind2);
-            this.webServiceOutputActivity1.ParameterBindings.Add(workflowparameterbinding1);
-            this.webServiceOutputActivity1.SendingOutput += new System.EventHandler(this.WebServiceReturning);
-            // 
-            // CheckApprovalStatus
-            // 
-            this.CheckApprovalStatus.Activities.Add(this.Approved);
-            this.CheckApprovalStatus.Activities.Add(this.Rejected);
-            this.CheckApprovalStatus.Name = "CheckApprovalStatus";
-            // 
-            // ifElseBranchActivity2
-            // 
-            this.ifElseBranchActivity2.Activities.Add(this.webServiceFaultActivity1);
-            this.ifElseBranchActivity2.Activities.Add(this.codeActivity3);
-            this.ifElseBranchActivity2.Name = "ifElseBranchActivity2";
-            // 
-            // ifElseBranchActivity1
-            // 
-            this.ifElseBranchActivity1.Activities.Add(this.CheckApprovalStatus);
-            this.ifElseBranchActivity1.Activities.Add(this.webServiceOutputActivity1);
-            ruleconditionreference2.ConditionName = "NullCustomerRule";
-            this.ifElseBranchActivity1.Condition = ruleconditionreference2;
-            this.ifElseBranchActivity1.Name = "ifElseBranchActivity1";
-            // 
-            // CheckForFaults
-            // 
-            this.CheckForFaults.Activities.Add(this.ifElseBranchActivity1);
-            this.CheckForFaults.Activities.Add(this.ifElseBranchActivity2);
-            this.CheckForFaults.Name = "CheckForFaults";
-            // 
-            // webServiceInputActivity1
-            // 
-            this.webServiceInputActivity1.InterfaceType = typeof(PublishedWorkflows.ICustomers);
-            this.webServiceInputActivity1.IsActivating = true;
-            this.webServiceInputActivity1.MethodName = "CheckCustomer";
-            this.webServiceInputActivity1.Name = "webServiceInputActivity1";
-            activitybind3.Name = "PublishedWorkflow";
-            activitybind3.Path = "CustomerId";
-            workflowparameterbinding2.ParameterName = "CustomerId";
-            workflowparameterbinding2.SetBinding(System.Workflow.ComponentModel.WorkflowParameterBinding.ValueProperty, activitybind3);
-            this.webServiceInputActivity1.ParameterBindings.Add(workflowparameterbinding2);
-            this.webServiceInputActivity1.InputReceived += new System.EventHandler(this.WebServiceExecuting);
-            // 
-            // PublishedWorkflow
-            // 
-            this.Activities.Add(this.webServiceInputActivity1);
-            this.Activities.Add(this.CheckForFaults);
-            this.Name = "PublishedWorkflow";
-            this.CanModifyActivities = false;
-
+            InitializeComponent();
+        }
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        [Description("CustomerId")]
+        [Category("CustomerId Category")]
+        [Browsable(true)]
+        
+        public System.String CustomerId
+        {
+            get
+            {
+                return ((String)(base.GetValue(PublishedWorkflow.CustomerIdProperty)));
+            }
+            set
+            {
+                base.SetValue(PublishedWorkflow.CustomerIdProperty, value);
+            }
+        }
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        [Description("CustomerStatus")]
+        [Category("CustomerStatus Category")]
+        [Browsable(true)]
+        
+        public System.String CustomerStatus
+        {
+            get
+            {
+                return ((String)(base.GetValue(PublishedWorkflow.CustomerStatusProperty)));
+            }
+            set
+            {
+                base.SetValue(PublishedWorkflow.CustomerStatusProperty, value);
+            }
         }
 
-        #endregion
+        /// <summary>
+        /// Runs when the activating input is received, before either rule is evaluated.
+        /// </summary>
+        private void WebServiceExecuting(object sender, EventArgs e)
+        {
+            System.Diagnostics.EventLog.WriteEntry("PublishedWorkflow", "CheckCustomer method invoked at " + System.DateTime.Now);
+        }
 
+        private void codeActivity1_ExecuteCode(object sender, EventArgs e)
+        {
+            CustomerStatus = "Approved";
+        }
+
+        private void codeActivity2_ExecuteCode(object sender, EventArgs e)
+        {
+            CustomerStatus = "Rejected";
+        }
+
+        /// <summary>
+        /// Runs just before the response is sent, after CustomerStatus has been set by the approval
+        /// branch.
+        /// </summary>
+        private void WebServiceReturning(object sender, EventArgs e)
+        {
+            System.Diagnostics.EventLog.WriteEntry("PublishedWorkflow", "CheckCustomer method returning results at " + System.DateTime.Now);
+        }
+
+        /// <summary>
+        /// Runs after the fault activity, so the fault has already been sent to the caller by the
+        /// time this entry is written.
+        /// </summary>
+        private void codeActivity3_ExecuteCode(object sender, EventArgs e)
+        {
+            System.Diagnostics.EventLog.WriteEntry("PublishedWorkflow", "After SOAP Fault " + System.DateTime.Now);
+        }
+    }
+}
+
+namespace PublishedWorkflows
+{
+    [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1, EmitConformanceClaims = true)]
+    public class PublishedWorkflow_WebService : WorkflowWebService
+    {
+        public PublishedWorkflow_WebService() : base(typeof(PublishedWorkflow))
+        {
+        }
+
+        [WebMethod(EnableSession = false, Description = "CheckCustomer")]
+        public virtual void CheckCustomer(System.String CustomerId, out System.String CustomerStatus)
+        {
+            // The interface type and method name must match those set on the activating input
+            // activity, or the call is not routed to this workflow.
+            object[] results = this.Invoke(typeof(ICustomers), "CheckCustomer", true, new object[] { CustomerId});
+            // The first result is the out parameter bound to CustomerStatus on the output
+            // activity.
+            CustomerStatus = ((System.String)(results[0]));
+        }
+    
+    }
+
+}
+
+namespace PublishedWorkflows
+{
+    using System.Web.Services;
+internal interface ICustomers 
+    {
+        void CheckCustomer(string CustomerId, out string CustomerStatus);
     }
 }
